@@ -1,0 +1,218 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.IO;
+
+[System.Serializable]
+public class SongPlayer : MonoBehaviour {
+	public GUIText songbanner;
+	public GUIText artistbanner;
+	private object song;
+	private object duration;
+	private object status;
+	private UnityScript.Lang.Array playedSongs;
+	private object www;
+	private object tempsong;
+	private object tempartist;
+	private object songfilename;
+	private object songspath;
+	private object separator;
+	private object offline;
+	public SongPlayer() {
+		playedSongs = new UnityScript.Lang.Array();
+	}
+	public virtual void Start() {
+		if ((Application.platform == RuntimePlatform.OSXEditor)) {
+			// Drops the trailing "/Assets" (7 characters) from the data path so the Songs folder
+			// sits beside the project's Assets folder.
+			songspath = (Application.dataPath.Substring(0, Application.dataPath.Length-7)+"/Songs");
+			System.IO.Directory.CreateDirectory((System.String)songspath);
+		}
+		offline = false;
+		separator = "/";
+		if ((Application.platform == RuntimePlatform.OSXPlayer)) {
+			if (GUIAbout.macappstore) {
+				songspath = (Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Music/quabeTix/CrazyToad");
+				System.IO.Directory.CreateDirectory((System.String)songspath);
+			}
+			else {
+				songspath = (Application.dataPath+"/.Songs");
+				System.IO.Directory.CreateDirectory((System.String)songspath);
+			}
+		}
+		if ((Application.platform == RuntimePlatform.WindowsPlayer)) {
+			String dataPath = Application.dataPath;
+			dataPath = dataPath.Replace("/", @"\");
+			songspath = (dataPath+@"\Songs");
+			separator = @"\";
+			System.IO.Directory.CreateDirectory((System.String)songspath);
+			System.IO.File.SetAttributes(((System.String)songspath), (System.IO.FileAttributes)(System.IO.File.GetAttributes(((System.String)songspath))|System.IO.FileAttributes.Hidden));
+		}
+		// Music only starts when the background volume is above zero; a later volume change does
+		// not start it here.
+		if (!((GUISettingss.volumeBG <= 0))) StartCoroutine_Auto(PlaySongs());
+	}
+	public virtual IEnumerator PlaySongs() {
+		StartCoroutine_Auto(GetNewSong());
+		while (true) {
+			// Waits until a new track is chosen, its clip can play and GetNewSong has marked it
+			// "downloading"; "playing" stops a second start of the same track.
+			if ((!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(song, string.Empty)
+						&& (GetComponent<AudioSource>() as AudioSource).clip.isReadyToPlay
+						&& Boo.Lang.Runtime.RuntimeServices.EqualityOperator(status, "downloading"))) {
+				yield return new WaitForSeconds(((float)(3)));
+				(GetComponent<AudioSource>() as AudioSource).Play();
+				{
+					object songText = tempsong;
+					if (!(songText is string)) songText = Boo.Lang.Runtime.RuntimeServices.Coerce(songText, typeof(string));
+					songbanner.text = ((System.String)songText);
+				}
+				{
+					object artistText = tempartist;
+					if (!(artistText is string)) artistText = Boo.Lang.Runtime.RuntimeServices.Coerce(artistText, typeof(string));
+					artistbanner.text = ((System.String)artistText);
+				}
+				Invoke("ClearBanners", ((float)(3)));
+				status = "playing";
+				// The whole track length (seconds from the list) is waited before the next track
+				// is fetched, e.g. "Song,Artist,180" waits 180 s.
+				yield return new WaitForSeconds(Boo.Lang.Runtime.RuntimeServices.UnboxSingle(duration));
+				StartCoroutine_Auto(GetNewSong());
+			}
+			yield return null;
+		}
+	}
+	public virtual IEnumerator GetNewSong() {
+		string songlist = string.Empty;
+		string songBaseUrl = null;
+		song = string.Empty;
+		songfilename = string.Empty;
+		duration = 0;
+		WWW www_durl = new WWW("http://www.songserver.example/audio/crazytoadurl.txt");
+		yield return www_durl;
+		// Without the download address songBaseUrl stays null, and new downloads then use only the
+		// file name.
+		if (String.IsNullOrEmpty(www_durl.error)) songBaseUrl = www_durl.text;
+		WWW www_tlist = new WWW("http://www.songserver.example/audio/crazytoadsongs.txt");
+		yield return www_tlist;
+		if (String.IsNullOrEmpty(www_tlist.error)) {
+			songlist = www_tlist.text;
+			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+				// Every successful list fetch overwrites songs.txt, which is the copy used when
+				// the server cannot be reached.
+				File.WriteAllBytes((string)songspath + separator + "songs.txt", www_tlist.bytes);
+			}
+		}
+		else {
+			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+				www_tlist = new WWW("file://" + songspath + separator + "songs.txt");
+				yield return www_tlist;
+				if (String.IsNullOrEmpty(www_tlist.error)) {
+					songlist = www_tlist.text;
+					offline = true;
+				}
+			}
+		}
+		if (songlist != string.Empty) {
+			// Every line is treated as "name,artist,seconds"; a line with fewer than three
+			// comma-separated fields fails at fields[1] or fields[2].
+			string[] lines = songlist.Split(new char[]{'\n'});
+			string tempsongline;
+			string[] fields;
+			do {
+				// Picks lines at random until one is unplayed; when offline, the line must also
+				// have a cached file, so with no playable line this loop never ends.
+				tempsongline = lines[UnityEngine.Random.Range(0, lines.Length)];
+				fields = tempsongline.Split(new char[]{','});
+				songfilename = fields[0].Replace(" ", string.Empty)+".ogg";
+			} while (played(tempsongline)
+						|| (Boo.Lang.Runtime.RuntimeServices.ToBool(offline)
+							&& (Application.platform != RuntimePlatform.OSXDashboardPlayer)
+							&& !(IsSongFileName(songfilename) && File.Exists((string)songspath + separator + songfilename))));
+			playedSongs.Add(tempsongline);
+			// Once every line has been played the history is emptied, so the next pick can repeat
+			// any track.
+			if ((lines.Length == playedSongs.length)) playedSongs.Clear();
+			song = fields[0];
+			tempsong = "Playing \n"+fields[0];
+			tempartist = "By \n"+fields[1];
+			duration = UnityScript.Lang.UnityBuiltins.parseInt(fields[2]);
+			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer) && IsSongFileName(songfilename)) {
+				if (!File.Exists((string)songspath + separator + songfilename)) {
+					www = new WWW(songBaseUrl + songfilename);
+					StartCoroutine_Auto(SaveSong());
+				}
+				else {
+					// A cached file is stored with every byte inverted; inverting again restores
+					// the playable audio before it is written to Temp.ogg.
+					www = new WWW("file://" + songspath + separator + songfilename);
+					byte[] music_data = ((WWW)www).bytes;
+					for (int i = 0; i < music_data.Length; i++) {
+						music_data[i] = (byte)~music_data[i];
+					}
+					File.WriteAllBytes((string)songspath + separator + "Temp.ogg", music_data);
+					www = new WWW("file://" + songspath + separator + "Temp.ogg");
+					// Temp.ogg is deleted straight after its WWW request is made, so the load
+					// relies on the read having already picked up the file.
+					File.Delete((string)songspath + separator + "Temp.ogg");
+				}
+			}
+			else {
+				www = new WWW(songBaseUrl + songfilename);
+				(GetComponent<AudioSource>() as AudioSource).clip = ((WWW)www).audioClip;
+			}
+			(GetComponent<AudioSource>() as AudioSource).clip = ((WWW)www).audioClip;
+			(GetComponent<AudioSource>() as AudioSource).volume = GUISettingss.volumeBG;
+			status = "downloading";
+		}
+		else {
+			songbanner.text = string.Empty;
+			artistbanner.text = string.Empty;
+			status = "failed";
+		}
+	}
+	public virtual IEnumerator SaveSong() {
+		if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+			// Polls every half second until the download is complete before reading its bytes.
+			while (!Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "isDone"))) {
+				yield return new WaitForSeconds(0.5f);
+			}
+			object bytesValue = Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "bytes");
+			if (!(bytesValue is byte[])) bytesValue = Boo.Lang.Runtime.RuntimeServices.Coerce(bytesValue, typeof(byte[]));
+			byte[] songData = (byte[])bytesValue;
+			// Inverts every byte so the copy on disk is not a plain audio file; reading it back
+			// repeats the same inversion.
+			for (int i = 0; i < songData.Length; i++) {
+				songData[i] = (byte)~songData[i];
+			}
+			if (!Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "error"))) {
+				if (IsSongFileName(songfilename)) {
+					File.WriteAllBytes((string)songspath + separator + songfilename, songData);
+				}
+			}
+			else {
+				print("Error");
+			}
+		}
+	}
+	public virtual bool played(object songnumber) {
+		bool played = false;
+		for (int i = 0; i < playedSongs.length; i++) if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(playedSongs[i], songnumber)) played = true;
+		return played;
+	}
+	/// <summary>
+	/// Accepts only a non-empty plain file name with no path separators, so list entries cannot
+	/// write or read outside the Songs folder.
+	/// </summary>
+	private static bool IsSongFileName(object name) {
+		string fileName = name as string;
+		return !String.IsNullOrEmpty(fileName)
+			&& fileName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0
+			&& fileName.IndexOfAny(new char[]{'/', '\\'}) < 0;
+	}
+	public virtual void ClearBanners() {
+		songbanner.text = string.Empty;
+		artistbanner.text = string.Empty;
+	}
+	public virtual void Main() {}
+}
