@@ -141,10 +141,9 @@ public class EnemyController : MonoBehaviour
                             isReadyToClimb = true;
 
                     // Verificar hacia que lado de la caja esta yendo y si ya llego a un extremo para girar y cambiar de dirección
-                    if (transform.position.x < 0)
+                    if (transform.position.x > 0)
                     {
-                        // The x test is always true on this side (x < 0 < 14.5), so moving further
-                        // negative always reverses right away.
+                        // On the right side, walking left turns the spider toward the nearer edge.
                         if (direction.x < 0 && transform.position.x < 14.5)
                         {
                             direction = -direction;
@@ -152,8 +151,7 @@ public class EnemyController : MonoBehaviour
                             isLeft = !isLeft;
                         }
 
-                        // x can never be >= 14.5 while x < 0, so the climb start on this side
-                        // never triggers.
+                        // At the right edge it climbs once it is ready, else turns back.
                         if (direction.x > 0 && transform.position.x >= 14.5)
                         {
                             if (isReadyToClimb)
@@ -172,8 +170,8 @@ public class EnemyController : MonoBehaviour
                     }
                     else
                     {
-                        // The mirror case: on x >= 0 moving toward positive x always reverses at
-                        // once.
+                        // The mirror case: on the left side, walking right turns it toward the
+                        // left edge.
                         if (direction.x > 0 && transform.position.x > -14.5)
                         {
                             direction = -direction;
@@ -181,8 +179,7 @@ public class EnemyController : MonoBehaviour
                             isLeft = !isLeft;
                         }
 
-                        // x <= -14.5 cannot hold while x >= 0, so this climb start cannot fire
-                        // either.
+                        // At the left edge it climbs once it is ready, else turns back.
                         if (direction.x < 0 && transform.position.x <= -14.5)
                         {
                             if (isReadyToClimb)

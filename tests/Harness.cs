@@ -1,0 +1,70 @@
+// Runs the game as the start does: the example's scene builders in the engine stand-in, in a fresh
+// folder of its own, with the settings, input and servers a test gives.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+	public static readonly int port = FreePort();
+	public static readonly string site = Path.GetFullPath(Path.Combine(Root(), "stubs", "site"));
+
+	static Harness()
+	{
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+		Scenes.Register();
+	}
+
+	static string Root()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "stubs", "site", "www.froggames.example", "CrazyToad", "downloads", "version.txt"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
+
+	// A fresh folder as the current one, with PlayerPrefs.txt holding the given lines.
+	public static string Folder(params string[] prefs)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Directory.SetCurrentDirectory(dir);
+		File.WriteAllLines("PlayerPrefs.txt", prefs);
+		return dir;
+	}
+
+	// Runs a scene for that long from fresh static state and returns what the game printed.
+	public static string Run(string scene, float seconds, params string[] input)
+	{
+		foreach (Type t in new[] { typeof(GUISettingss), typeof(GUIAbout) })
+			t.TypeInitializer.Invoke(null, null);
+		StringWriter output = new StringWriter();
+		Engine.output = output;
+		Engine.Run(scene, seconds, input);
+		return output.ToString();
+	}
+
+	// Runs a scene with the servers' stand-in listening.
+	public static string RunServed(string scene, float seconds, params string[] input)
+	{
+		TcpListener server = Servers.Start(site, port);
+		try { return Run(scene, seconds, input); }
+		finally { server.Stop(); }
+	}
+
+	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+}
