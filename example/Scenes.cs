@@ -6,6 +6,9 @@ using UnityEngine;
 
 public static class Scenes
 {
+	// Block colours by lives - 1.
+	static readonly Color[] colors = { new Color(0.2f, 0.8f, 0.2f), new Color(0.9f, 0.8f, 0.1f), new Color(0.9f, 0.2f, 0.1f) };
+
 	public static void Register()
 	{
 		Engine.scenes["Splash"] = Splash;
@@ -63,7 +66,7 @@ public static class Scenes
 		GameObject ball = BallPrefab();
 		Add<LevelController>(Make("Manager"), m =>
 		{
-			m.colors = new[] { new Color(0.2f, 0.8f, 0.2f), new Color(0.9f, 0.8f, 0.1f), new Color(0.9f, 0.2f, 0.1f) };
+			m.colors = colors;
 			m.spider = SpiderPrefab();
 			m.layouts = new[] { LayoutPrefab("Layout 1", ball, 1), LayoutPrefab("Layout 2", ball, 2) };
 		});
@@ -130,7 +133,7 @@ public static class Scenes
 			Add<Animation>(chomp);
 			Add<FrogAnimController>(chomp, f => { f.isChomp = true; f.animationSpeed = 1; });
 			b.endStage = Engine.Prefab(chomp);
-			b.SpeedIncPerLevel = 0.1f; b.rotSpeed = 90; b.changeTime = 8;
+			b.SpeedIncPerLevel = 0.1f; b.rotSpeed = 90; b.changeTime = 4;
 		});
 		return Engine.Prefab(ball);
 	}
@@ -172,7 +175,7 @@ public static class Scenes
 	// block with that many lives, P1..P3 a power block.
 	static readonly string[][] layouts =
 	{
-		new[] { "1 2 3 1 2 3 1", "2 P2 1 P3 1 1 2", "1 1 P1 3 1 1 1" },
+		new[] { "1 2 3 1 2 3 1", "2 P2 1 P3 1 1 2", "1 2 P1 3 1 1 1" },
 		new[] { "3 3 3 3 3 3 3", "1 P1 2 2 2 P2 1", "P3 1 1 1 1 1 1" },
 	};
 
@@ -198,7 +201,7 @@ public static class Scenes
 				{
 					int lives = cell[0] - '0';
 					Add<BlockController>(block, b => { b.lives = lives; b.score = 10; });
-					Add<Renderer>(Make("Mesh", 0, 0, block.transform)).material.color = new Color(lives / 3f, 0.5f, 0.5f);
+					Add<Renderer>(Make("Mesh", 0, 0, block.transform)).material.color = colors[lives - 1];
 				}
 			}
 		}

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +15,10 @@ public static class Harness
 {
 	public static readonly int port = FreePort();
 	public static readonly string site = Path.GetFullPath(Path.Combine(Root(), "stubs", "site"));
+
+	// The game's static settings as a new process has them, restored before each run.
+	static readonly (FieldInfo, object)[] settings = new[] { typeof(GUISettingss), typeof(GUIAbout) }
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public)).Select(f => (f, f.GetValue(null))).ToArray();
 
 	static Harness()
 	{
@@ -47,14 +52,21 @@ public static class Harness
 		return dir;
 	}
 
+	static StringWriter output;
+
 	// Runs a scene for that long from fresh static state and returns what the game printed.
 	public static string Run(string scene, float seconds, params string[] input)
 	{
-		foreach (Type t in new[] { typeof(GUISettingss), typeof(GUIAbout) })
-			t.TypeInitializer.Invoke(null, null);
-		StringWriter output = new StringWriter();
-		Engine.output = output;
+		foreach (var (field, value) in settings) field.SetValue(null, value);
+		Engine.output = output = new StringWriter();
 		Engine.Run(scene, seconds, input);
+		return output.ToString();
+	}
+
+	// Goes on with the running scene until that game time; returns all it printed so far.
+	public static string Until(float seconds)
+	{
+		while (Time.time < seconds) Engine.Frame();
 		return output.ToString();
 	}
 
@@ -64,6 +76,17 @@ public static class Harness
 		TcpListener server = Servers.Start(site, port);
 		try { return Run(scene, seconds, input); }
 		finally { server.Stop(); }
+	}
+
+	public static BallController Ball() => Find<BallController>("Ball(Clone)");
+
+	// Puts the ball in flight at a point, heading that way.
+	public static BallController Aim(float x, float y, float dx, float dy)
+	{
+		BallController ball = Ball();
+		ball.transform.position = new Vector3(x, y, 0);
+		ball.direction = new Vector3(dx, dy, 0);
+		return ball;
 	}
 
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
