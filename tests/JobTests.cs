@@ -125,4 +125,124 @@ public class JobTests
 		Assert.Contains("sound Ball(Clone): Power Up Size", output.Substring(output.IndexOf("Release Size")));
 		Assert.NotNull(Harness.Ball().transform.Find("Big Frog(Clone)"));
 	}
+
+	[Fact]
+	public void ALostBallCostsALifeAndANewBallWaitsOnTheCap()
+	{
+		Harness.Folder();
+		Harness.Run("Game", 2.5f, "1 key space");
+		Harness.Aim(-17, -25, 0, -1);
+		string output = Harness.Until(4.6f);
+		Assert.Contains("gui: Lives: 2", output);
+		Assert.Equal(2, GUISettingss.lives);
+		Assert.True(GUISettingss.isStarting);
+		Assert.Same(GameObject.Find("HONGO").transform, Harness.Ball().transform.parent);
+	}
+
+	[Fact]
+	public void TheFrogChangesStageLooksAtTheSpiderAndBitesWhenItIsNear()
+	{
+		Harness.Folder();
+		Harness.Run("Game", 2.5f, "1 key space");
+		BallController ball = Harness.Aim(17, 0, 0, 1);
+		Harness.Until(4.1f);
+		Transform frog = ball.transform.Find("Frog Stage 2(Clone)");
+		Assert.NotNull(frog);
+		Assert.Null(ball.transform.Find("Frog(Clone)"));
+		Transform eyes = frog.Find("Cuerpo").Find("Ojos"), eye = eyes.Find("Ojo Der");
+		// The eye looks at the spider, or at the point on its vision cone's edge.
+		Vector3 spider = GameObject.Find("Spider(Clone)").transform.position, pov = eyes.Find("PoV").position;
+		Assert.True(Vector3.Angle(eye.forward, spider - eye.position) < 1 || Vector3.Angle(eye.forward, pov - eye.position) < 1);
+		Assert.True(Vector3.Angle(eye.forward, eyes.forward) > 1);
+		Assert.False(frog.GetComponent<Animation>().IsPlaying("Bite"));
+		spider = GameObject.Find("Spider(Clone)").transform.position;
+		Harness.Aim(spider.x - 4, spider.y + 1, -0.8f, 0.6f);
+		Harness.Until(4.12f);
+		Assert.True(frog.GetComponent<Animation>().IsPlaying("Bite"));
+		Assert.True(frog.GetComponent<Animation>()["Bite"].normalizedTime > 0);
+	}
+
+	[Fact]
+	public void TheSpiderWalksAlongTheTopRowAndTurnsAtItsEnd()
+	{
+		Harness.Folder();
+		string output = Harness.Run("Game", 3);
+		Transform spider = GameObject.Find("Spider(Clone)").transform;
+		Assert.Equal(0, spider.position.x, 0);
+		Assert.Equal(21.5f, spider.position.y, 3);
+		Assert.Contains("[   0.00] sound Spider(Clone): Spider Walk", output);
+		Harness.Until(8);
+		Assert.Equal(-1, spider.GetComponent<EnemyController>().direction.x);
+		Assert.Equal(270, spider.eulerAngles.y, 1);
+		Assert.InRange(spider.position.x, 5, 13);
+		Assert.Equal(21.5f, spider.position.y, 3);
+	}
+
+	[Fact]
+	public void EatingTheSpiderScoresAndStartsTheNextLevel()
+	{
+		Harness.Folder();
+		Harness.Run("Game", 2.5f, "1 key space");
+		Transform spider = GameObject.Find("Spider(Clone)").transform;
+		BallController ball = Harness.Aim(spider.position.x - 4, 22.3f, 1, 0);
+		string output = Harness.Until(2.7f);
+		Assert.True(GUISettingss.score >= 500);
+		Assert.Contains("sound Ball(Clone): Chomp", output);
+		Assert.Contains("gui: CHOMP!", output);
+		Assert.NotNull(ball.transform.Find("Chomp Frog(Clone)"));
+		Assert.Equal(-300, spider.position.y);
+		output = Harness.Until(6);
+		Assert.Equal(2, GUISettingss.level);
+		Assert.Contains("gui: Level: 2", output);
+		Assert.NotNull(GameObject.Find("Layout 2(Clone)"));
+		Assert.Null(GameObject.Find("Layout 1(Clone)"));
+		Assert.True(spider.GetComponent<EnemyController>().isActive);
+		Assert.Equal(21.5f, spider.position.y, 3);
+		Assert.True(GUISettingss.isStarting);
+		Assert.Same(GameObject.Find("HONGO").transform, Harness.Ball().transform.parent);
+		Assert.NotNull(Harness.Ball().transform.Find("Frog(Clone)"));
+	}
+
+	[Fact]
+	public void TheHudShowsScoreLivesAndLevel()
+	{
+		Harness.Folder();
+		string output = Harness.Run("Game", 2.5f, "1 key space");
+		Assert.Contains("[   0.00] gui: Score: 0", output);
+		Assert.Contains("[   0.00] gui: Lives: 3", output);
+		Assert.Contains("[   0.00] gui: Level: 1", output);
+		Harness.Aim(-12, 3, 0, 1);
+		output = Harness.Until(2.9f);
+		Assert.Contains("gui: Score: 10", output);
+	}
+
+	[Fact]
+	public void TheSongPlayerPlaysASongOfTheListAndCachesItInverted()
+	{
+		string folder = Harness.Folder();
+		string output = Harness.RunServed("Game", 6.5f);
+		string songs = Path.Combine(folder, "Data", ".Songs");
+		Assert.Equal(File.ReadAllText(Path.Combine(Harness.site, "www.songserver.example", "audio", "crazytoadsongs.txt")), File.ReadAllText(Path.Combine(songs, "songs.txt")));
+		Assert.Matches(@"\[   3\.0\d\] gui: Playing \\n(Pond Morning|Night Chorus)", output);
+		Assert.Matches(@"gui: By \\n(The Lily Pads|Toad Street)", output);
+		Assert.Equal("", GameObject.Find("Song Banner").GetComponent<GUIText>().text);
+		string name = output.Contains("Pond Morning") ? "PondMorning.ogg" : "NightChorus.ogg";
+		byte[] served = File.ReadAllBytes(Path.Combine(Harness.site, "www.songserver.example", "audio", "songs", name));
+		Assert.Equal(served.Select(b => (byte)~b), File.ReadAllBytes(Path.Combine(songs, name)));
+	}
+
+	[Fact]
+	public void TheBackgroundMusicPlaysAgainEvery158Seconds()
+	{
+		Harness.Folder();
+		string output = Harness.Run("Game", 160);
+		Assert.Contains("[   0.00] sound BackgroundMusic: Background Music", output);
+		Assert.Matches(@"\[ 158\.0\d\] sound BackgroundMusic: Background Music", output);
+	}
+
+	[Fact]
+	public void ShellReturnsTheProgramsOutput()
+	{
+		Assert.Equal("hello frog\n", Shell.shell("echo", "hello frog"));
+	}
 }
