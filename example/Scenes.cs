@@ -154,7 +154,7 @@ public static class Scenes
 
 	static GameObject SpiderPrefab()
 	{
-		GameObject spider = Make("Spider", -12, 21.5f);
+		GameObject spider = Make("Spider", -11, 21.5f);
 		Add<AudioSource>(spider);
 		Add<Animation>(spider);
 		Add<EnemyAudioController>(spider, a => { a.walkSound = Clip("Spider Walk", 1); a.fallSound = Clip("Spider Fall"); });
@@ -171,12 +171,12 @@ public static class Scenes
 		return Engine.Prefab(spider);
 	}
 
-	// Rows of 4x2 blocks from x -14 to 14; the spider walks on the top row (y 20). A digit is a
-	// block with that many lives, P1..P3 a power block.
+	// Rows of 4x2 blocks from x -13 to 13 with a gap of 2 in the middle that the spider jumps; it
+	// walks on the top row (y 20). A digit is a block with that many lives, P1..P3 a power block.
 	static readonly string[][] layouts =
 	{
-		new[] { "1 2 3 1 2 3 1", "2 P2 1 P3 1 1 2", "1 2 P1 3 1 1 1" },
-		new[] { "3 3 3 3 3 3 3", "1 P1 2 2 2 P2 1", "P3 1 1 1 1 1 1" },
+		new[] { "1 2 3 3 2 1", "2 P2 1 P3 1 2", "1 2 P1 3 1 1" },
+		new[] { "3 3 3 3 3 3", "1 P1 2 2 P2 1", "P3 1 1 1 1 1" },
 	};
 
 	static GameObject LayoutPrefab(string name, GameObject ball, int number)
@@ -189,7 +189,7 @@ public static class Scenes
 			for (int c = 0; c < cells.Length; c++)
 			{
 				string cell = cells[c];
-				GameObject block = Make(cell[0] == 'P' ? "PBlock" + cell[1] : "Block_" + r + c, -12 + 4 * c, 20 - 6 * r, layout.transform);
+				GameObject block = Make(cell[0] == 'P' ? "PBlock" + cell[1] : "Block_" + r + c, 4 * c - 11 + (c < 3 ? 0 : 2), 20 - 6 * r, layout.transform);
 				Box(block, 4, 2);
 				Add<Detonator>(block);
 				if (cell[0] == 'P')

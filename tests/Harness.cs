@@ -71,11 +71,27 @@ public static class Harness
 	}
 
 	// Runs a scene with the servers' stand-in listening.
-	public static string RunServed(string scene, float seconds, params string[] input)
+	public static string RunServed(string scene, float seconds, params string[] input) => RunServedFrom(site, scene, seconds, input);
+
+	public static string RunServedFrom(string site, string scene, float seconds, params string[] input)
 	{
 		TcpListener server = Servers.Start(site, port);
 		try { return Run(scene, seconds, input); }
 		finally { server.Stop(); }
+	}
+
+	// A copy of the servers' site in the current folder, with these files (host/path) written over.
+	public static string Site(params (string path, string text)[] files)
+	{
+		string copy = Path.GetFullPath("site");
+		foreach (string file in Directory.GetFiles(site, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(copy, Path.GetRelativePath(site, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		foreach (var (path, text) in files) File.WriteAllText(Path.Combine(copy, path), text);
+		return copy;
 	}
 
 	public static BallController Ball() => Find<BallController>("Ball(Clone)");

@@ -94,14 +94,14 @@ public class JobTests
 	{
 		Harness.Folder();
 		Harness.Run("Game", 2.5f, "1 key space");
-		Harness.Aim(0, 3, 0, 1);
+		Harness.Aim(3, 3, 0, 1);
 		string output = Harness.Until(2.9f);
 		BlockController block = Harness.Find<BlockController>("Block_23");
 		Assert.Equal(2, block.lives);
 		Assert.Equal(10, GUISettingss.score);
 		Assert.Equal(0.9f, ((Renderer)block.gameObject.GetComponentInChildren(typeof(Renderer))).material.color.r, 3);
 		Assert.Equal(0.8f, ((Renderer)block.gameObject.GetComponentInChildren(typeof(Renderer))).material.color.g, 3);
-		Harness.Aim(-12, 3, 0, 1);
+		Harness.Aim(-11, 3, 0, 1);
 		output = Harness.Until(3.3f);
 		Assert.Contains("explosion Block_20", output);
 		Assert.Equal(-5000, GameObject.Find("Block_20").transform.position.y);
@@ -113,8 +113,8 @@ public class JobTests
 	{
 		Harness.Folder();
 		// The player stands under PBlock1, so the ball and the power-up come down onto the cap.
-		Harness.Run("Game", 2.5f, "1 key space", "2.5 key left 0.2");
-		Harness.Aim(-4, 3, 0, 1);
+		Harness.Run("Game", 2.5f, "1 key space", "2.5 key left 0.15");
+		Harness.Aim(-3, 3, 0, 1);
 		string output = Harness.Until(2.8f);
 		Assert.Contains("explosion PBlock1", output);
 		Assert.Contains("sound Ball(Clone): Release Size", output);
@@ -163,19 +163,22 @@ public class JobTests
 	}
 
 	[Fact]
-	public void TheSpiderWalksAlongTheTopRowAndTurnsAtItsEnd()
+	public void TheSpiderWalksAlongTheTopRowJumpsItsGapAndTurnsAtItsEnd()
 	{
 		Harness.Folder();
-		string output = Harness.Run("Game", 3);
+		string output = Harness.Run("Game", 2);
 		Transform spider = GameObject.Find("Spider(Clone)").transform;
-		Assert.Equal(0, spider.position.x, 0);
+		Assert.Equal(-3, spider.position.x, 0);
 		Assert.Equal(21.5f, spider.position.y, 3);
 		Assert.Contains("[   0.00] sound Spider(Clone): Spider Walk", output);
+		output = Harness.Until(3.5f);
+		Assert.Contains("sound Spider(Clone): Spider Fall", output);
+		Assert.InRange(spider.position.x, 2, 4);
+		Assert.InRange(spider.position.y, 21.4f, 22.1f);
 		Harness.Until(8);
 		Assert.Equal(-1, spider.GetComponent<EnemyController>().direction.x);
 		Assert.Equal(270, spider.eulerAngles.y, 1);
-		Assert.InRange(spider.position.x, 5, 13);
-		Assert.Equal(21.5f, spider.position.y, 3);
+		Assert.InRange(spider.position.x, 2, 12);
 	}
 
 	[Fact]
@@ -197,7 +200,8 @@ public class JobTests
 		Assert.NotNull(GameObject.Find("Layout 2(Clone)"));
 		Assert.Null(GameObject.Find("Layout 1(Clone)"));
 		Assert.True(spider.GetComponent<EnemyController>().isActive);
-		Assert.Equal(21.5f, spider.position.y, 3);
+		Assert.InRange(spider.position.x, -11, -8);
+		Assert.InRange(spider.position.y, 21.4f, 22.1f);
 		Assert.True(GUISettingss.isStarting);
 		Assert.Same(GameObject.Find("HONGO").transform, Harness.Ball().transform.parent);
 		Assert.NotNull(Harness.Ball().transform.Find("Frog(Clone)"));
@@ -211,7 +215,7 @@ public class JobTests
 		Assert.Contains("[   0.00] gui: Score: 0", output);
 		Assert.Contains("[   0.00] gui: Lives: 3", output);
 		Assert.Contains("[   0.00] gui: Level: 1", output);
-		Harness.Aim(-12, 3, 0, 1);
+		Harness.Aim(-11, 3, 0, 1);
 		output = Harness.Until(2.9f);
 		Assert.Contains("gui: Score: 10", output);
 	}
