@@ -188,6 +188,7 @@ public class JobTests
 		Harness.Run("Game", 2.5f, "1 key space");
 		Transform spider = GameObject.Find("Spider(Clone)").transform;
 		BallController ball = Harness.Aim(spider.position.x - 4, 22.3f, 1, 0);
+		GUISettingss.ballSpeedFactor = 0.8f;
 		string output = Harness.Until(2.7f);
 		Assert.True(GUISettingss.score >= 500);
 		Assert.Contains("sound Ball(Clone): Chomp", output);
@@ -196,6 +197,7 @@ public class JobTests
 		Assert.Equal(-300, spider.position.y);
 		output = Harness.Until(6);
 		Assert.Equal(2, GUISettingss.level);
+		Assert.Equal(1, GUISettingss.ballSpeedFactor);
 		Assert.Contains("gui: Level: 2", output);
 		Assert.NotNull(GameObject.Find("Layout 2(Clone)"));
 		Assert.Null(GameObject.Find("Layout 1(Clone)"));
