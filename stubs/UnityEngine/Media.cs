@@ -30,7 +30,6 @@ namespace UnityEngine
 			states.TryGetValue(name, out AnimationState s) ? s : states[name] = new AnimationState { name = name };
 		public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
 
-		public void Play(string name) => CrossFade(name);
 		public void CrossFade(string name)
 		{
 			AnimationState s = this[name];

@@ -228,7 +228,5 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.magnitude > 1e-5f) rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
-
-		internal override Component Copy() => throw new InvalidOperationException("a transform is copied with its object");
 	}
 }
