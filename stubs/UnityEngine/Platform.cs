@@ -31,7 +31,8 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform =>
 			Enum.Parse<RuntimePlatform>(Environment.GetEnvironmentVariable("UNITY_PLATFORM") ?? "OSXPlayer");
-		public static string dataPath => Directory.GetCurrentDirectory() + "/Data";
+		public static string dataPath =>
+			Directory.GetCurrentDirectory() + (platform == RuntimePlatform.OSXEditor ? "/Assets" : "/Data");
 		public static void LoadLevel(string name) => Engine.levelToLoad = name;
 		public static void OpenURL(string url) => Engine.Print("open " + url);
 	}
