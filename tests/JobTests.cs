@@ -99,8 +99,9 @@ public class JobTests
 		BlockController block = Harness.Find<BlockController>("Block_23");
 		Assert.Equal(2, block.lives);
 		Assert.Equal(10, GUISettingss.score);
-		Assert.Equal(0.9f, ((Renderer)block.gameObject.GetComponentInChildren(typeof(Renderer))).material.color.r, 3);
-		Assert.Equal(0.8f, ((Renderer)block.gameObject.GetComponentInChildren(typeof(Renderer))).material.color.g, 3);
+		Color color = ((Renderer)block.gameObject.GetComponentInChildren(typeof(Renderer))).material.color;
+		Assert.Equal(0.9f, color.r, 3);
+		Assert.Equal(0.8f, color.g, 3);
 		Harness.Aim(-11, 3, 0, 1);
 		output = Harness.Until(3.3f);
 		Assert.Contains("explosion Block_20", output);
