@@ -82,7 +82,7 @@ public static class Scenes
 			p.limit = 14; p.speed = 20; p.powerupTimeLimit = 10;
 			p.rotSpeed = 200; p.maxRotAngle = 30; p.tiltSpeed = 60; p.maxTiltAngle = 15;
 			p.walkAnimationSpeed = 1; p.idleAnimationSpeed = 1; p.bounceAnimationSpeed = 2;
-			p.bounceSpeed = 10; p.bounceLimit = 1; p.ballSpeedIncFactor = 0.0005f;
+			p.bounceSpeed = 10; p.bounceLimit = 1; p.ballSpeedIncFactor = 1;
 			p.maxBallSize = 1.6f; p.fastRunPitch = 1.5f; p.slowRunPitch = 1;
 		});
 

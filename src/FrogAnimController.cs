@@ -120,7 +120,7 @@ public class FrogAnimController : MonoBehaviour
                     }
 
                     // Detener la animación de Balanceo en el punto máximo de balance
-                    if (animation["Balanceo"].normalizedTime <= .15f && !isBalanceStop)
+                    if (animation["Balanceo"].normalizedTime >= .85f && !isBalanceStop)
                     {
                         animation.Stop();
                         isBalanceStop = true;
@@ -131,9 +131,8 @@ public class FrogAnimController : MonoBehaviour
                     // Si no estaba moviéndose en esta dirección comenzar la animación
                     if (!isForward)
                     {
-                        animation["Balanceo"].normalizedTime = 0;
-                        // Negative speed plays the clip backward; normalizedTime is set to 0 as
-                        // shown above.
+                        // Negative speed plays the clip backward, from its end.
+                        animation["Balanceo"].normalizedTime = 1;
                         animation["Balanceo"].speed = -animationSpeed;
                         isForward = true;
                         isBackwards = false;

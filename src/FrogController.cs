@@ -61,7 +61,7 @@ public class FrogController : MonoBehaviour
         if (spider != null && rightEye != null && leftEye != null)
         {
             // Verificar el ángulo en el que la araña está del ojo para mover a este
-            vectAngle = Vector3.Angle(eyes.forward, spider.transform.position);
+            vectAngle = Vector3.Angle(eyes.forward, spider.transform.position - eyes.position);
 
             // Si está dentro del ángulo de vision maximo sigue la araña
             if (vectAngle <= maxVisionAngle)
@@ -72,9 +72,10 @@ public class FrogController : MonoBehaviour
             // Si el ángulo de visión es mayor al máximo de visión, pero está viendo hacia la derecha
             else if (vectAngle <= 90)
             {
-				// The PoV point sits five units ahead of the eyes and is pushed sideways by
-				// 5·tan(angle), so the eyes stop at the cone limit.
-				lookVector = spider.transform.position - eyes.forward * 5;
+				// The PoV point sits five units ahead of the eyes and is pushed toward the spider's
+				// side by 5·tan(angle), so the eyes stop at the cone limit.
+				lookVector = spider.transform.position - eyes.position;
+				lookVector -= eyes.forward * Vector3.Dot(lookVector, eyes.forward);
 				frontView.position = eyes.transform.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue;
 				rightEye.LookAt(frontView);
                 leftEye.LookAt(frontView);
@@ -84,8 +85,8 @@ public class FrogController : MonoBehaviour
             {
                 // The sign of the dot with eyes.right picks which side of the cone the PoV point
                 // goes to.
-                dotProd = Vector3.Dot(spider.transform.position, eyes.right);
-                lookVector = spider.transform.position - eyes.forward * 5;
+                dotProd = Vector3.Dot(spider.transform.position - eyes.position, eyes.right);
+                lookVector = eyes.right;
                 frontView.position = eyes.transform.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue * Mathf.Sign(dotProd);
                 rightEye.LookAt(frontView);
                 leftEye.LookAt(frontView);

@@ -395,7 +395,7 @@ public class PlayIntroSound : MonoBehaviour
                 if (string.IsNullOrEmpty(UpdateDownload.error))
                 {
                     string DataFolderPath;
-                    DataFolderPath = UnityEngine.Application.dataPath.Substring(0, (UnityEngine.Application.dataPath.Length - 11));
+                    DataFolderPath = UnityEngine.Application.dataPath.Substring(0, (UnityEngine.Application.dataPath.Length - 16));
                     DataFolderPath = DataFolderPath.Replace("/", "\\");
                     string UpdateFilePath;
                     UpdateFilePath = (DataFolderPath + "\\Crazy_Toad_Data\\Data.zip");

@@ -177,10 +177,8 @@ public class PlayerController: MonoBehaviour
 		// Speed returns to normal only after the slow-down powerup has expired.
 		if(speedChange == 2 && powerUp == 0)
 		{
-			// Adds Time.time, not deltaTime, so the step grows with total play time: at t=200 with
-			// a factor of 0.001 the speed rises by 0.2 per frame. Speed only recovers once powerUp
-			// is back to 0.
-			GUISettingss.ballSpeedFactor += Time.time * ballSpeedIncFactor;
+			// Rises by ballSpeedIncFactor a second. Speed only recovers once powerUp is back to 0.
+			GUISettingss.ballSpeedFactor += Time.deltaTime * ballSpeedIncFactor;
 			if(GUISettingss.ballSpeedFactor >= 1)
 			{
 				GUISettingss.ballSpeedFactor = 1;
@@ -267,11 +265,9 @@ public class PlayerController: MonoBehaviour
 				//rotar el player bloque
 				direction = 1;
 				blockAngles = instanceOb.transform.eulerAngles;
-				// Both directions subtract rotSpeed here; only the clamp differs from the left
-				// branch.
-				blockAngles.y -= rotSpeed * Time.deltaTime;
+				blockAngles.y += rotSpeed * Time.deltaTime;
 				instanceOb.transform.eulerAngles = blockAngles;
-				if(instanceOb.transform.eulerAngles.y < maxRotAngle)
+				if(instanceOb.transform.eulerAngles.y > maxRotAngle && instanceOb.transform.eulerAngles.y < 180)
 				{
 					blockAngles = instanceOb.transform.eulerAngles;
 					blockAngles.y = maxRotAngle;
@@ -451,9 +447,9 @@ public class PlayerController: MonoBehaviour
 				if(Mathf.Abs(dif) > 1)
 				{
 					blockAngles = instanceOb.transform.eulerAngles;
-					blockAngles.y -= rotSpeed  * Time.deltaTime * 2;
+					blockAngles.y += rotSpeed  * Time.deltaTime * 2;
 					instanceOb.transform.eulerAngles = blockAngles;
-					if(instanceOb.transform.eulerAngles.y < maxRotAngle)
+					if(instanceOb.transform.eulerAngles.y > maxRotAngle && instanceOb.transform.eulerAngles.y < 180)
 					{
 						blockAngles = instanceOb.transform.eulerAngles;
 						blockAngles.y = maxRotAngle;

@@ -21,9 +21,11 @@ public class Shell : MonoBehaviour {
 		return p;
 	}
 	public static string shell(string filename, string arguments) {
-		Process p = shellp(filename, arguments);
-		// Reads all output before waiting; waiting first can block if the child fills the output
-		// buffer.
+		using Process p = shellp(filename, arguments);
+		// Closes the input and drains the errors in the background, then reads all output before
+		// waiting; waiting first can block if the child fills a buffer.
+		p.StandardInput.Close();
+		p.BeginErrorReadLine();
 		String results = p.StandardOutput.ReadToEnd();
 		p.WaitForExit();
 		return results;

@@ -48,6 +48,10 @@ public class SongPlayer : MonoBehaviour {
 			System.IO.Directory.CreateDirectory((System.String)songspath);
 			System.IO.File.SetAttributes(((System.String)songspath), (System.IO.FileAttributes)(System.IO.File.GetAttributes(((System.String)songspath))|System.IO.FileAttributes.Hidden));
 		}
+		if (songspath == null && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+			songspath = (Application.dataPath+"/Songs");
+			System.IO.Directory.CreateDirectory((System.String)songspath);
+		}
 		// Music only starts when the background volume is above zero; a later volume change does
 		// not start it here.
 		if (!((GUISettingss.volumeBG <= 0))) StartCoroutine_Auto(PlaySongs());
@@ -113,15 +117,22 @@ public class SongPlayer : MonoBehaviour {
 				}
 			}
 		}
+		if (Boo.Lang.Runtime.RuntimeServices.ToBool(offline) && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+			// Offline only the lines with a cached file can be picked.
+			songlist = String.Join("\n", Array.FindAll(songlist.Split(new char[]{'\n'}), IsCachedSong));
+		}
 		if (songlist != string.Empty) {
-			// Every line is treated as "name,artist,seconds"; a line with fewer than three
-			// comma-separated fields fails at fields[1] or fields[2].
-			string[] lines = songlist.Split(new char[]{'\n'});
+			// Every non-empty line is treated as "name,artist,seconds"; a line with fewer than
+			// three comma-separated fields fails at fields[1] or fields[2].
+			string[] lines = songlist.Split(new char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);
+			// Once every line has been played the history is emptied, so the next pick can repeat
+			// any track.
+			if (Array.TrueForAll(lines, played)) playedSongs.Clear();
 			string tempsongline;
 			string[] fields;
 			do {
 				// Picks lines at random until one is unplayed; when offline, the line must also
-				// have a cached file, so with no playable line this loop never ends.
+				// have a cached file.
 				tempsongline = lines[UnityEngine.Random.Range(0, lines.Length)];
 				fields = tempsongline.Split(new char[]{','});
 				songfilename = fields[0].Replace(" ", string.Empty)+".ogg";
@@ -130,10 +141,6 @@ public class SongPlayer : MonoBehaviour {
 							&& (Application.platform != RuntimePlatform.OSXDashboardPlayer)
 							&& !(IsSongFileName(songfilename) && File.Exists((string)songspath + separator + songfilename))));
 			playedSongs.Add(tempsongline);
-			// Once every line has been played the history is emptied, so the next pick can repeat
-			// any track.
-			if ((lines.Length == playedSongs.length)) playedSongs.Clear();
-			song = fields[0];
 			tempsong = "Playing \n"+fields[0];
 			tempartist = "By \n"+fields[1];
 			duration = UnityScript.Lang.UnityBuiltins.parseInt(fields[2]);
@@ -146,14 +153,15 @@ public class SongPlayer : MonoBehaviour {
 					// A cached file is stored with every byte inverted; inverting again restores
 					// the playable audio before it is written to Temp.ogg.
 					www = new WWW("file://" + songspath + separator + songfilename);
+					yield return www;
 					byte[] music_data = ((WWW)www).bytes;
 					for (int i = 0; i < music_data.Length; i++) {
 						music_data[i] = (byte)~music_data[i];
 					}
 					File.WriteAllBytes((string)songspath + separator + "Temp.ogg", music_data);
 					www = new WWW("file://" + songspath + separator + "Temp.ogg");
-					// Temp.ogg is deleted straight after its WWW request is made, so the load
-					// relies on the read having already picked up the file.
+					// Temp.ogg is deleted once its WWW request has read it.
+					yield return www;
 					File.Delete((string)songspath + separator + "Temp.ogg");
 				}
 			}
@@ -163,6 +171,8 @@ public class SongPlayer : MonoBehaviour {
 			}
 			(GetComponent<AudioSource>() as AudioSource).clip = ((WWW)www).audioClip;
 			(GetComponent<AudioSource>() as AudioSource).volume = GUISettingss.volumeBG;
+			// Set once the clip is, as PlaySongs reads the clip as soon as a song is named.
+			song = fields[0];
 			status = "downloading";
 		}
 		else {
@@ -194,6 +204,10 @@ public class SongPlayer : MonoBehaviour {
 				print("Error");
 			}
 		}
+	}
+	private bool IsCachedSong(string line) {
+		string fileName = line.Split(new char[]{','})[0].Replace(" ", string.Empty)+".ogg";
+		return IsSongFileName(fileName) && File.Exists((string)songspath + separator + fileName);
 	}
 	public virtual bool played(object songnumber) {
 		bool played = false;

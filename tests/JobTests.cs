@@ -35,11 +35,18 @@ public class JobTests
 	public void KeysMoveThePlayerWithinItsLimitsTurnTheModelAndTiltTheCap()
 	{
 		Harness.Folder();
-		string output = Harness.Run("Game", 0.9f, "0.5 key left 1.2");
+		string output = Harness.Run("Game", 0.9f, "0.5 key left 1.2", "2.2 key right 0.5");
 		Transform gnome = GameObject.Find("Gnome(Clone)").transform;
 		Assert.Equal(345f, GameObject.Find("HONGO").transform.eulerAngles.x, 1);
 		Assert.Equal(330f, gnome.eulerAngles.y, 1);
 		Assert.True(gnome.GetComponent<Animation>().IsPlaying("Walking"));
+		// The frog waiting on the cap sways back as the player walks, and forward as the cap rights.
+		Animation frog = Harness.Ball().transform.Find("Frog(Clone)").GetComponent<Animation>();
+		Assert.True(frog.IsPlaying("Balanceo"));
+		// At the limit the player stops and the cap rights.
+		Harness.Until(1.22f);
+		Assert.True(frog.IsPlaying("Balanceo"));
+		Assert.InRange(frog["Balanceo"].normalizedTime, 0.9f, 1);
 		Harness.Until(1.5f);
 		Assert.Equal(-13.5f, GameObject.Find("Player").transform.position.x, 3);
 		Assert.Equal(-13.5f, gnome.position.x, 3);
@@ -47,6 +54,8 @@ public class JobTests
 		Harness.Until(2);
 		Assert.True(gnome.GetComponent<Animation>().IsPlaying("Idle 1 (principal)"));
 		Assert.False(GameObject.Find("Player").GetComponent<AudioSource>().isPlaying);
+		Harness.Until(2.8f);
+		Assert.Equal(30f, gnome.eulerAngles.y, 1);
 	}
 
 	[Fact]
@@ -54,10 +63,13 @@ public class JobTests
 	{
 		// The intro reads MouseControl from PlayerPrefs and loads the game at 3 s.
 		Harness.Folder("MouseControl=1");
-		string output = Harness.Run("Intro", 5, "3.2 mouse 400 384");
+		string output = Harness.Run("Intro", 4, "3.2 mouse 400 384", "4 mouse 700 384");
 		// 400 px is 112 px left of the centre: 8.75 world units at 12.8 px a unit.
 		Assert.InRange(GameObject.Find("Player").transform.position.x, -8.8f, -8.65f);
 		Assert.Contains("sound Player: Gnome Walk", output);
+		// Turned left to -30°, the model turns right at 400° a second toward 30°.
+		Harness.Until(4.1f);
+		Assert.InRange(GameObject.Find("Gnome(Clone)").transform.eulerAngles.y, 1, 29);
 	}
 
 	[Fact]
@@ -251,5 +263,9 @@ public class JobTests
 	public void ShellReturnsTheProgramsOutput()
 	{
 		Assert.Equal("hello frog\n", Shell.shell("echo", "hello frog"));
+		// A program that writes much to its errors, or reads its input, still comes back.
+		var run = System.Threading.Tasks.Task.Run(() => Shell.shell("sh", "-c \"head -c 300000 /dev/zero >&2; cat; echo done\""));
+		Assert.True(run.Wait(10000));
+		Assert.Equal("done\n", run.Result);
 	}
 }

@@ -71,6 +71,10 @@ public class RuleTests
 		output = Harness.Until(10);
 		Assert.Equal(0.5f, GUISettingss.ballSpeedFactor);
 		Assert.Contains("sound Ball(Clone): Power Up Speed", output);
+		// Once the time runs out the speed comes back a step each frame.
+		bool rising = false;
+		for (float t = 10; t < 22; t += 1 / 60f) rising |= Harness.Until(t) != null && GUISettingss.ballSpeedFactor > 0.6f && GUISettingss.ballSpeedFactor < 0.9f;
+		Assert.True(rising);
 		output = Harness.Until(22);
 		Assert.Equal(1, GUISettingss.ballSpeedFactor);
 		Assert.Contains("sound Ball(Clone): Power Down Speed", output);
@@ -111,9 +115,48 @@ public class RuleTests
 		string output = Harness.Run("Game", 4);
 		Assert.DoesNotContain("Playing", output);
 		Harness.RunServed("Game", 4);
-		output = Harness.Run("Game", 4);
+		// Only one song is cached, so it plays again after its length.
+		output = Harness.Run("Game", 32);
+		Assert.Equal(2, output.Split("gui: Playing").Length - 1);
 		Assert.Matches(@"gui: Playing \\n(Pond Morning|Night Chorus)", output);
 		Assert.False(File.Exists(Path.Combine(folder, "Data", ".Songs", "Temp.ogg")));
+	}
+
+	[Fact]
+	public void TheSongPlayerSkipsTheEmptyLinesOfItsList()
+	{
+		Harness.Folder();
+		string site = Harness.Site(("www.songserver.example/audio/crazytoadsongs.txt", "Night Chorus,Toad Street,25\n"));
+		// The one song plays, and after its length the next pick finds it again.
+		string output = Harness.RunServedFrom(site, "Game", 29);
+		Assert.Contains("gui: Playing \\nNight Chorus", output);
+		Assert.DoesNotContain("exception", output);
+	}
+
+	[Fact]
+	public void TheFrogsEyesFollowTheSpiderToTheEdgeOfTheirVision()
+	{
+		Harness.Folder();
+		Harness.Run("Game", 4.1f, "1 key space");
+		Transform ball = Harness.Ball().transform, eyes = ball.Find("Frog Stage 2(Clone)").Find("Cuerpo").Find("Ojos"), eye = eyes.Find("Ojo Der");
+		Quaternion eyesInBall = Quaternion.Inverse(ball.rotation) * eyes.rotation;
+		for (int angle = 0; angle < 360; angle += 10)
+		{
+			// The frog away from the origin, its eyes turned that way in the screen's plane.
+			Harness.Aim(15, 10, 0, 1);
+			Quaternion look = Quaternion.LookRotation(Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.up, Vector3.forward);
+			ball.rotation = look * Quaternion.Inverse(eyesInBall);
+			Harness.Until(Time.time + 0.5f / 60);
+			Vector3 spider = GameObject.Find("Spider(Clone)").transform.position - eyes.position, pov = eyes.Find("PoV").position - eyes.position;
+			if (Vector3.Angle(eyes.forward, spider) <= 60)
+				Assert.True(Vector3.Angle(eye.forward, spider + eyes.position - eye.position) < 1);
+			else
+			{
+				Assert.True(Vector3.Angle(eye.forward, pov + eyes.position - eye.position) < 1);
+				Assert.Equal(60, Vector3.Angle(eyes.forward, pov), 0);
+				Assert.True(Vector3.Dot(pov, eyes.right) * Vector3.Dot(spider, eyes.right) >= 0);
+			}
+		}
 	}
 
 	[Fact]

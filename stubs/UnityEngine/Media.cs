@@ -34,9 +34,8 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			foreach (AnimationState other in states.Values)
-				if (other != s && other.layer == s.layer) other.playing = false;
-			if (!s.playing) s.time = 0;
-			s.playing = true;
+				if (other != s && other.layer == s.layer && other.playing) { other.playing = false; other.time = 0; }
+			s.playing = true; // from the time it stands at: a stopped state is rewound, unless the script set it
 		}
 		public void Stop()
 		{
