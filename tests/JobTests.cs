@@ -260,12 +260,12 @@ public class JobTests
 	}
 
 	[Fact]
-	public void ShellReturnsTheProgramsOutput()
+	public async System.Threading.Tasks.Task ShellReturnsTheProgramsOutput()
 	{
 		Assert.Equal("hello frog\n", Shell.shell("echo", "hello frog"));
 		// A program that writes much to its errors, or reads its input, still comes back.
 		var run = System.Threading.Tasks.Task.Run(() => Shell.shell("sh", "-c \"head -c 300000 /dev/zero >&2; cat; echo done\""));
-		Assert.True(run.Wait(10000));
-		Assert.Equal("done\n", run.Result);
+		Assert.Same(run, await System.Threading.Tasks.Task.WhenAny(run, System.Threading.Tasks.Task.Delay(10000)));
+		Assert.Equal("done\n", await run);
 	}
 }
