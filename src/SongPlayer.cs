@@ -139,7 +139,7 @@ public class SongPlayer : MonoBehaviour {
 			} while (played(tempsongline)
 						|| (Boo.Lang.Runtime.RuntimeServices.ToBool(offline)
 							&& (Application.platform != RuntimePlatform.OSXDashboardPlayer)
-							&& !(IsSongFileName(songfilename) && File.Exists((string)songspath + separator + songfilename))));
+							&& !IsCachedSong(tempsongline)));
 			playedSongs.Add(tempsongline);
 			tempsong = "Playing \n"+fields[0];
 			tempartist = "By \n"+fields[1];

@@ -73,7 +73,11 @@ public class RuleTests
 		Assert.Contains("sound Ball(Clone): Power Up Speed", output);
 		// Once the time runs out the speed comes back a step each frame.
 		bool rising = false;
-		for (float t = 10; t < 22; t += 1 / 60f) rising |= Harness.Until(t) != null && GUISettingss.ballSpeedFactor > 0.6f && GUISettingss.ballSpeedFactor < 0.9f;
+		for (float t = 10; t < 22; t += 1 / 60f)
+		{
+			Harness.Until(t);
+			rising |= GUISettingss.ballSpeedFactor > 0.6f && GUISettingss.ballSpeedFactor < 0.9f;
+		}
 		Assert.True(rising);
 		output = Harness.Until(22);
 		Assert.Equal(1, GUISettingss.ballSpeedFactor);
