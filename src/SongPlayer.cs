@@ -7,17 +7,17 @@ using System.IO;
 public class SongPlayer : MonoBehaviour {
 	public GUIText songbanner;
 	public GUIText artistbanner;
-	private object song;
-	private object duration;
-	private object status;
+	private string song;
+	private int duration;
+	private string status;
 	private UnityScript.Lang.Array playedSongs;
-	private object www;
-	private object tempsong;
-	private object tempartist;
-	private object songfilename;
-	private object songspath;
-	private object separator;
-	private object offline;
+	private WWW www;
+	private string tempsong;
+	private string tempartist;
+	private string songfilename;
+	private string songspath;
+	private string separator;
+	private bool offline;
 	public SongPlayer() {
 		playedSongs = new UnityScript.Lang.Array();
 	}
@@ -26,18 +26,18 @@ public class SongPlayer : MonoBehaviour {
 			// Drops the trailing "/Assets" (7 characters) from the data path so the Songs folder
 			// sits beside the project's Assets folder.
 			songspath = (Application.dataPath.Substring(0, Application.dataPath.Length-7)+"/Songs");
-			System.IO.Directory.CreateDirectory((System.String)songspath);
+			Directory.CreateDirectory(songspath);
 		}
 		offline = false;
 		separator = "/";
 		if ((Application.platform == RuntimePlatform.OSXPlayer)) {
 			if (GUIAbout.macappstore) {
 				songspath = (Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Music/quabeTix/CrazyToad");
-				System.IO.Directory.CreateDirectory((System.String)songspath);
+				Directory.CreateDirectory(songspath);
 			}
 			else {
 				songspath = (Application.dataPath+"/.Songs");
-				System.IO.Directory.CreateDirectory((System.String)songspath);
+				Directory.CreateDirectory(songspath);
 			}
 		}
 		if ((Application.platform == RuntimePlatform.WindowsPlayer)) {
@@ -45,12 +45,12 @@ public class SongPlayer : MonoBehaviour {
 			dataPath = dataPath.Replace("/", @"\");
 			songspath = (dataPath+@"\Songs");
 			separator = @"\";
-			System.IO.Directory.CreateDirectory((System.String)songspath);
-			System.IO.File.SetAttributes(((System.String)songspath), (System.IO.FileAttributes)(System.IO.File.GetAttributes(((System.String)songspath))|System.IO.FileAttributes.Hidden));
+			Directory.CreateDirectory(songspath);
+			File.SetAttributes(songspath, File.GetAttributes(songspath)|FileAttributes.Hidden);
 		}
 		if (songspath == null && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
 			songspath = (Application.dataPath+"/Songs");
-			System.IO.Directory.CreateDirectory((System.String)songspath);
+			Directory.CreateDirectory(songspath);
 		}
 		// Music only starts when the background volume is above zero; a later volume change does
 		// not start it here.
@@ -61,26 +61,18 @@ public class SongPlayer : MonoBehaviour {
 		while (true) {
 			// Waits until a new track is chosen, its clip can play and GetNewSong has marked it
 			// "downloading"; "playing" stops a second start of the same track.
-			if ((!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(song, string.Empty)
-						&& (GetComponent<AudioSource>() as AudioSource).clip.isReadyToPlay
-						&& Boo.Lang.Runtime.RuntimeServices.EqualityOperator(status, "downloading"))) {
-				yield return new WaitForSeconds(((float)(3)));
-				(GetComponent<AudioSource>() as AudioSource).Play();
-				{
-					object songText = tempsong;
-					if (!(songText is string)) songText = Boo.Lang.Runtime.RuntimeServices.Coerce(songText, typeof(string));
-					songbanner.text = ((System.String)songText);
-				}
-				{
-					object artistText = tempartist;
-					if (!(artistText is string)) artistText = Boo.Lang.Runtime.RuntimeServices.Coerce(artistText, typeof(string));
-					artistbanner.text = ((System.String)artistText);
-				}
-				Invoke("ClearBanners", ((float)(3)));
+			if (song != string.Empty
+						&& audio.clip.isReadyToPlay
+						&& status == "downloading") {
+				yield return new WaitForSeconds(3);
+				audio.Play();
+				songbanner.text = tempsong;
+				artistbanner.text = tempartist;
+				Invoke("ClearBanners", 3);
 				status = "playing";
 				// The whole track length (seconds from the list) is waited before the next track
 				// is fetched, e.g. "Song,Artist,180" waits 180 s.
-				yield return new WaitForSeconds(Boo.Lang.Runtime.RuntimeServices.UnboxSingle(duration));
+				yield return new WaitForSeconds(duration);
 				StartCoroutine_Auto(GetNewSong());
 			}
 			yield return null;
@@ -104,7 +96,7 @@ public class SongPlayer : MonoBehaviour {
 			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
 				// Every successful list fetch overwrites songs.txt, which is the copy used when
 				// the server cannot be reached.
-				File.WriteAllBytes((string)songspath + separator + "songs.txt", www_tlist.bytes);
+				File.WriteAllBytes(songspath + separator + "songs.txt", www_tlist.bytes);
 			}
 		}
 		else {
@@ -117,7 +109,7 @@ public class SongPlayer : MonoBehaviour {
 				}
 			}
 		}
-		if (Boo.Lang.Runtime.RuntimeServices.ToBool(offline) && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+		if (offline && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
 			// Offline only the lines with a cached file can be picked.
 			songlist = String.Join("\n", Array.FindAll(songlist.Split(new char[]{'\n'}), IsCachedSong));
 		}
@@ -137,7 +129,7 @@ public class SongPlayer : MonoBehaviour {
 				fields = tempsongline.Split(new char[]{','});
 				songfilename = fields[0].Replace(" ", string.Empty)+".ogg";
 			} while (played(tempsongline)
-						|| (Boo.Lang.Runtime.RuntimeServices.ToBool(offline)
+						|| (offline
 							&& (Application.platform != RuntimePlatform.OSXDashboardPlayer)
 							&& !IsCachedSong(tempsongline)));
 			playedSongs.Add(tempsongline);
@@ -145,7 +137,7 @@ public class SongPlayer : MonoBehaviour {
 			tempartist = "By \n"+fields[1];
 			duration = UnityScript.Lang.UnityBuiltins.parseInt(fields[2]);
 			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer) && IsSongFileName(songfilename)) {
-				if (!File.Exists((string)songspath + separator + songfilename)) {
+				if (!File.Exists(songspath + separator + songfilename)) {
 					www = new WWW(songBaseUrl + songfilename);
 					StartCoroutine_Auto(SaveSong());
 				}
@@ -154,23 +146,23 @@ public class SongPlayer : MonoBehaviour {
 					// the playable audio before it is written to Temp.ogg.
 					www = new WWW("file://" + songspath + separator + songfilename);
 					yield return www;
-					byte[] music_data = ((WWW)www).bytes;
+					byte[] music_data = www.bytes;
 					for (int i = 0; i < music_data.Length; i++) {
 						music_data[i] = (byte)~music_data[i];
 					}
-					File.WriteAllBytes((string)songspath + separator + "Temp.ogg", music_data);
+					File.WriteAllBytes(songspath + separator + "Temp.ogg", music_data);
 					www = new WWW("file://" + songspath + separator + "Temp.ogg");
 					// Temp.ogg is deleted once its WWW request has read it.
 					yield return www;
-					File.Delete((string)songspath + separator + "Temp.ogg");
+					File.Delete(songspath + separator + "Temp.ogg");
 				}
 			}
 			else {
 				www = new WWW(songBaseUrl + songfilename);
-				(GetComponent<AudioSource>() as AudioSource).clip = ((WWW)www).audioClip;
+				audio.clip = www.audioClip;
 			}
-			(GetComponent<AudioSource>() as AudioSource).clip = ((WWW)www).audioClip;
-			(GetComponent<AudioSource>() as AudioSource).volume = GUISettingss.volumeBG;
+			audio.clip = www.audioClip;
+			audio.volume = GUISettingss.volumeBG;
 			// Set once the clip is, as PlaySongs reads the clip as soon as a song is named.
 			song = fields[0];
 			status = "downloading";
@@ -184,20 +176,18 @@ public class SongPlayer : MonoBehaviour {
 	public virtual IEnumerator SaveSong() {
 		if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
 			// Polls every half second until the download is complete before reading its bytes.
-			while (!Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "isDone"))) {
+			while (!www.isDone) {
 				yield return new WaitForSeconds(0.5f);
 			}
-			object bytesValue = Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "bytes");
-			if (!(bytesValue is byte[])) bytesValue = Boo.Lang.Runtime.RuntimeServices.Coerce(bytesValue, typeof(byte[]));
-			byte[] songData = (byte[])bytesValue;
+			byte[] songData = www.bytes;
 			// Inverts every byte so the copy on disk is not a plain audio file; reading it back
 			// repeats the same inversion.
 			for (int i = 0; i < songData.Length; i++) {
 				songData[i] = (byte)~songData[i];
 			}
-			if (!Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.GetProperty((www as WWW), "error"))) {
+			if (String.IsNullOrEmpty(www.error)) {
 				if (IsSongFileName(songfilename)) {
-					File.WriteAllBytes((string)songspath + separator + songfilename, songData);
+					File.WriteAllBytes(songspath + separator + songfilename, songData);
 				}
 			}
 			else {
@@ -207,19 +197,18 @@ public class SongPlayer : MonoBehaviour {
 	}
 	private bool IsCachedSong(string line) {
 		string fileName = line.Split(new char[]{','})[0].Replace(" ", string.Empty)+".ogg";
-		return IsSongFileName(fileName) && File.Exists((string)songspath + separator + fileName);
+		return IsSongFileName(fileName) && File.Exists(songspath + separator + fileName);
 	}
-	public virtual bool played(object songnumber) {
+	public virtual bool played(string songline) {
 		bool played = false;
-		for (int i = 0; i < playedSongs.length; i++) if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(playedSongs[i], songnumber)) played = true;
+		for (int i = 0; i < playedSongs.length; i++) if (Equals(playedSongs[i], songline)) played = true;
 		return played;
 	}
 	/// <summary>
 	/// Accepts only a non-empty plain file name with no path separators, so list entries cannot
 	/// write or read outside the Songs folder.
 	/// </summary>
-	private static bool IsSongFileName(object name) {
-		string fileName = name as string;
+	private static bool IsSongFileName(string fileName) {
 		return !String.IsNullOrEmpty(fileName)
 			&& fileName.IndexOfAny(Path.GetInvalidFileNameChars()) < 0
 			&& fileName.IndexOfAny(new char[]{'/', '\\'}) < 0;
