@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-public class SplashScreen : UnityEngine.MonoBehaviour
+public class SplashScreen : MonoBehaviour
 {
     public MovieTexture MyVideoTexture;
     public bool lite;
@@ -17,20 +17,20 @@ public class SplashScreen : UnityEngine.MonoBehaviour
         this.StartCoroutine(this.InitializeGame());
     }
 
-    public virtual System.Collections.IEnumerator InitializeGame()
+    public virtual IEnumerator InitializeGame()
     {
         if (!MyVideoTexture.isPlaying)
         {
             MyVideoTexture.Play();
             this.audio.Play();
         }
-        GUISettingss.volumeFX = UnityEngine.PlayerPrefs.GetFloat("VolumeFX", 1f);
-        GUISettingss.volumeBG = UnityEngine.PlayerPrefs.GetFloat("VolumeBG", 0.5f);
-        GUISettingss.selectionLevel = UnityEngine.PlayerPrefs.GetInt("Level", 0);
-        GUISettingss.showInstructions = ((UnityEngine.PlayerPrefs.GetInt("ShowInstructions", 1) != 1) ? 0 : 1) != 0;
-        GUISettingss.relaxMode = ((UnityEngine.PlayerPrefs.GetInt("RelaxMode", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.mouseControl = ((UnityEngine.PlayerPrefs.GetInt("MouseControl", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.showtheCursor = ((UnityEngine.PlayerPrefs.GetInt("ShowCursor", 1) != 1) ? 0 : 1) != 0;
+        GUISettingss.volumeFX = PlayerPrefs.GetFloat("VolumeFX", 1f);
+        GUISettingss.volumeBG = PlayerPrefs.GetFloat("VolumeBG", 0.5f);
+        GUISettingss.selectionLevel = PlayerPrefs.GetInt("Level", 0);
+        GUISettingss.showInstructions = PlayerPrefs.GetInt("ShowInstructions", 1) == 1;
+        GUISettingss.relaxMode = PlayerPrefs.GetInt("RelaxMode", 0) == 1;
+        GUISettingss.mouseControl = PlayerPrefs.GetInt("MouseControl", 0) == 1;
+        GUISettingss.showtheCursor = PlayerPrefs.GetInt("ShowCursor", 1) == 1;
         GUISettingss.lite = lite;
         yield return new WaitForSeconds((float)1);
         GUIAbout.unlocked = !lite;
@@ -47,10 +47,10 @@ public class SplashScreen : UnityEngine.MonoBehaviour
 
     public virtual void OnGUI()
     {
-        UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(UnityEngine.Vector3.zero, UnityEngine.Quaternion.AngleAxis((float)0, new UnityEngine.Vector3(0f, 1f, 0f)), new UnityEngine.Vector3(1f * (float)UnityEngine.Screen.width / (float)GUISettingss.widthLimit, 1f * (float)UnityEngine.Screen.width / (float)GUISettingss.widthLimit, (float)1));
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0f, 1f, 0f)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
         int _sw = GUISettingss.widthLimit;
-        int _sh = GUISettingss.widthLimit * UnityEngine.Screen.height / UnityEngine.Screen.width;
-        UnityEngine.GUI.Box(new UnityEngine.Rect((float)(_sw / 2 - 300), (float)(_sh / 2 - 200), (float)600, (float)400), MyVideoTexture);
+        int _sh = GUISettingss.widthLimit * Screen.height / Screen.width;
+        GUI.Box(new Rect(_sw / 2 - 300, _sh / 2 - 200, 600, 400), MyVideoTexture);
     }
 }
 
@@ -89,7 +89,7 @@ public class PlayIntroSound : MonoBehaviour
         this.StartCoroutine(this.InitializeGame());
     }
 
-    public virtual System.Collections.IEnumerator InitializeGame()
+    public virtual IEnumerator InitializeGame()
     {
         if (!MyVideoTexture.isPlaying)
         {
@@ -103,13 +103,13 @@ public class PlayIntroSound : MonoBehaviour
         GUIAbout.coincharged = false;
         theemail = string.Empty;
         thecode = string.Empty;
-        GUISettingss.volumeFX = UnityEngine.PlayerPrefs.GetFloat("VolumeFX", 1f);
-        GUISettingss.volumeBG = UnityEngine.PlayerPrefs.GetFloat("VolumeBG", 0.5f);
-        GUISettingss.selectionLevel = UnityEngine.PlayerPrefs.GetInt("Level", 0);
-        GUISettingss.showInstructions = ((UnityEngine.PlayerPrefs.GetInt("ShowInstructions", 1) != 1) ? 0 : 1) != 0;
-        GUISettingss.relaxMode = ((UnityEngine.PlayerPrefs.GetInt("RelaxMode", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.mouseControl = ((UnityEngine.PlayerPrefs.GetInt("MouseControl", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.showtheCursor = ((UnityEngine.PlayerPrefs.GetInt("ShowCursor", 1) != 1) ? 0 : 1) != 0;
+        GUISettingss.volumeFX = PlayerPrefs.GetFloat("VolumeFX", 1f);
+        GUISettingss.volumeBG = PlayerPrefs.GetFloat("VolumeBG", 0.5f);
+        GUISettingss.selectionLevel = PlayerPrefs.GetInt("Level", 0);
+        GUISettingss.showInstructions = PlayerPrefs.GetInt("ShowInstructions", 1) == 1;
+        GUISettingss.relaxMode = PlayerPrefs.GetInt("RelaxMode", 0) == 1;
+        GUISettingss.mouseControl = PlayerPrefs.GetInt("MouseControl", 0) == 1;
+        GUISettingss.showtheCursor = PlayerPrefs.GetInt("ShowCursor", 1) == 1;
         theemail = UnityEngine.PlayerPrefs.GetString("Email", string.Empty);
         thecode = UnityEngine.PlayerPrefs.GetString("KeyCode", string.Empty);
         yield return new WaitForSeconds((float)1);
@@ -349,7 +349,7 @@ public class PlayIntroSound : MonoBehaviour
         {
             publmayorversion = VersionRequest.text;
         }
-        if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXPlayer)
+        if (Application.platform == RuntimePlatform.OSXPlayer)
         {
             VersionRequest = new WWW("http://www.froggames.example/CrazyToad/downloads/preversion.txt");
             yield return VersionRequest;
@@ -358,10 +358,10 @@ public class PlayIntroSound : MonoBehaviour
                 previousversion = VersionRequest.text;
             }
         }
-        if (!object.Equals(publishedversion, gameversion) && object.Equals(publmayorversion, mayorversion) && UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXPlayer)
+        if (!object.Equals(publishedversion, gameversion) && object.Equals(publmayorversion, mayorversion) && Application.platform == RuntimePlatform.OSXPlayer)
         {
             updating = true;
-            upgprogress = (float)0;
+            upgprogress = 0;
             WWW UpdateDownload = new WWW("http://www.froggames.example/CrazyToad/downloads/Data.zip");
             while (!UpdateDownload.isDone)
             {
@@ -378,14 +378,14 @@ public class PlayIntroSound : MonoBehaviour
             }
             messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             updating = false;
-            yield return new WaitForSeconds((float)2);
+            yield return new WaitForSeconds(2);
         }
         else
         {
-            if (!object.Equals(publishedversion, gameversion) && object.Equals(publmayorversion, mayorversion) && UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
+            if (!object.Equals(publishedversion, gameversion) && object.Equals(publmayorversion, mayorversion) && Application.platform == RuntimePlatform.WindowsPlayer)
             {
                 updating = true;
-                upgprogress = (float)0;
+                upgprogress = 0;
                 WWW UpdateDownload = new WWW("http://www.froggames.example/CrazyToad/downloads/WData.zip");
                 while (!UpdateDownload.isDone)
                 {
@@ -394,11 +394,9 @@ public class PlayIntroSound : MonoBehaviour
                 }
                 if (string.IsNullOrEmpty(UpdateDownload.error))
                 {
-                    string DataFolderPath;
-                    DataFolderPath = UnityEngine.Application.dataPath.Substring(0, (UnityEngine.Application.dataPath.Length - 16));
+                    string DataFolderPath = Application.dataPath.Substring(0, (Application.dataPath.Length - 16));
                     DataFolderPath = DataFolderPath.Replace("/", "\\");
-                    string UpdateFilePath;
-                    UpdateFilePath = (DataFolderPath + "\\Crazy_Toad_Data\\Data.zip");
+                    string UpdateFilePath = DataFolderPath + "\\Crazy_Toad_Data\\Data.zip";
                     System.IO.File.WriteAllBytes(UpdateFilePath, UpdateDownload.bytes);
                 }
                 else
@@ -407,7 +405,7 @@ public class PlayIntroSound : MonoBehaviour
                 }
                 messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
                 updating = false;
-                yield return new WaitForSeconds((float)2);
+                yield return new WaitForSeconds(2);
             }
         }
         allchecks = true;
@@ -434,38 +432,38 @@ public class PlayIntroSound : MonoBehaviour
 
     public virtual void OnGUI()
     {
-        UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(UnityEngine.Vector3.zero, UnityEngine.Quaternion.AngleAxis((float)0, new UnityEngine.Vector3(0f, 1f, 0f)), new UnityEngine.Vector3(1f * (float)UnityEngine.Screen.width / (float)GUISettingss.widthLimit, 1f * (float)UnityEngine.Screen.width / (float)GUISettingss.widthLimit, (float)1));
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0f, 1f, 0f)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
         int _sw = GUISettingss.widthLimit;
-        int _sh = GUISettingss.widthLimit * UnityEngine.Screen.height / UnityEngine.Screen.width;
-        UnityEngine.GUI.Box(new UnityEngine.Rect((float)(_sw / 2 - 300), (float)(_sh / 2 - 200), (float)600, (float)400), MyVideoTexture);
-        UnityEngine.GUI.skin = skinrest;
-        UnityEngine.GUI.skin.label.alignment = UnityEngine.TextAnchor.UpperCenter;
-        UnityEngine.GUI.Label(new UnityEngine.Rect((float)(_sw / 2 - 200), (float)(_sh - 180), (float)400, (float)50), this.messageString);
-        if (!object.Equals(publmayorversion, mayorversion) && UnityEngine.GUI.Button(new UnityEngine.Rect((float)(_sw / 2 - 120), (float)(_sh - 80), (float)240, (float)60), "Download New Version"))
+        int _sh = GUISettingss.widthLimit * Screen.height / Screen.width;
+        GUI.Box(new Rect(_sw / 2 - 300, _sh / 2 - 200, 600, 400), MyVideoTexture);
+        GUI.skin = skinrest;
+        GUI.skin.label.alignment = TextAnchor.UpperCenter;
+        GUI.Label(new Rect(_sw / 2 - 200, _sh - 180, 400, 50), this.messageString);
+        if (!object.Equals(publmayorversion, mayorversion) && GUI.Button(new Rect(_sw / 2 - 120, _sh - 80, 240, 60), "Download New Version"))
         {
-            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXPlayer)
+            if (Application.platform == RuntimePlatform.OSXPlayer)
             {
-                UnityEngine.Application.OpenURL("http://www.froggames.example/CrazyToad/downloads/MacOSX/CrazyToad.zip");
+                Application.OpenURL("http://www.froggames.example/CrazyToad/downloads/MacOSX/CrazyToad.zip");
             }
-            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
+            if (Application.platform == RuntimePlatform.WindowsPlayer)
             {
-                UnityEngine.Application.OpenURL("http://www.froggames.example/CrazyToad/downloads/Windows/CrazyToad.zip");
+                Application.OpenURL("http://www.froggames.example/CrazyToad/downloads/Windows/CrazyToad.zip");
             }
-            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.LinuxPlayer)
+            if (Application.platform == RuntimePlatform.LinuxPlayer)
             {
                 Shell.shell("xdg-open", "http://www.froggames.example/CrazyToad/downloads/Linux/CrazyToad.zip");
             }
         }
         if (updating)
         {
-            UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 50), (float)(UnityEngine.Camera.main.pixelRect.height - 70), (float)200, (float)20), "Updating the Game...");
-            UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 105), (float)(UnityEngine.Camera.main.pixelRect.height - 50), (float)210, (float)20), string.Empty);
+            GUI.Label(new Rect(Screen.width / 2 - 50, Camera.main.pixelRect.height - 70, 200, 20), "Updating the Game...");
+            GUI.Button(new Rect(Screen.width / 2 - 105, Camera.main.pixelRect.height - 50, 210, 20), string.Empty);
             if (upgprogress < 0.05f)
             {
                 upgprogress = 0.05f;
             }
-            UnityEngine.GUI.Button(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 100), (float)(UnityEngine.Camera.main.pixelRect.height - 45), 200 * upgprogress, (float)10), string.Empty);
+            GUI.Button(new Rect(Screen.width / 2 - 100, Camera.main.pixelRect.height - 45, 200 * upgprogress, 10), string.Empty);
         }
-        UnityEngine.GUI.skin.label.alignment = UnityEngine.TextAnchor.UpperLeft;
+        GUI.skin.label.alignment = TextAnchor.UpperLeft;
     }
 }
