@@ -53,7 +53,7 @@ public class BallAudioController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// index must be a valid slot of powerUpSounds. Ball_Controller passes 0 for size and release
+	/// index must be a valid slot of powerUpSounds. BallController passes 0 for size and release
 	/// and 1 for speed.
 	/// </summary>
 	public virtual void  PlayPowerUp ( int index  ){

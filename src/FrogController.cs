@@ -76,7 +76,7 @@ public class FrogController : MonoBehaviour
 				// side by 5·tan(angle), so the eyes stop at the cone limit.
 				lookVector = spider.transform.position - eyes.position;
 				lookVector -= eyes.forward * Vector3.Dot(lookVector, eyes.forward);
-				frontView.position = eyes.transform.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue;
+				frontView.position = eyes.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue;
 				rightEye.LookAt(frontView);
                 leftEye.LookAt(frontView);
             }
@@ -87,7 +87,7 @@ public class FrogController : MonoBehaviour
                 // goes to.
                 dotProd = Vector3.Dot(spider.transform.position - eyes.position, eyes.right);
                 lookVector = eyes.right;
-                frontView.position = eyes.transform.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue * Mathf.Sign(dotProd);
+                frontView.position = eyes.position + eyes.forward * 5 + lookVector.normalized * 5 * tanValue * Mathf.Sign(dotProd);
                 rightEye.LookAt(frontView);
                 leftEye.LookAt(frontView);
             }

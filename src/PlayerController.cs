@@ -512,11 +512,10 @@ public class PlayerController: MonoBehaviour
 		}
 		
 		//mover el modelo del bloque a la posicion del bloque plataforma
-		float playerX = transform.position.x;
 		// Only x is synced; the model keeps the y and z it was spawned with (5 units below the
 		// player).
 		Vector3 blockPos = instanceOb.transform.position;
-		blockPos.x = playerX;
+		blockPos.x = transform.position.x;
 		instanceOb.transform.position = blockPos;
 		
 	}

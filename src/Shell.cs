@@ -8,7 +8,7 @@ public class Shell : MonoBehaviour {
 	/// Starts the process with no window and all three standard streams redirected; the caller must
 	/// read or close them.
 	/// </summary>
-	public static System.Diagnostics.Process shellp(string filename, string arguments) {
+	public static Process shellp(string filename, string arguments) {
 		Process p = new Process();
 		p.StartInfo.Arguments = arguments;
 		p.StartInfo.CreateNoWindow = true;

@@ -22,39 +22,39 @@ public class SongPlayer : MonoBehaviour {
 		playedSongs = new UnityScript.Lang.Array();
 	}
 	public virtual void Start() {
-		if ((Application.platform == RuntimePlatform.OSXEditor)) {
+		if (Application.platform == RuntimePlatform.OSXEditor) {
 			// Drops the trailing "/Assets" (7 characters) from the data path so the Songs folder
 			// sits beside the project's Assets folder.
-			songspath = (Application.dataPath.Substring(0, Application.dataPath.Length-7)+"/Songs");
+			songspath = Application.dataPath.Substring(0, Application.dataPath.Length-7)+"/Songs";
 			Directory.CreateDirectory(songspath);
 		}
 		offline = false;
 		separator = "/";
-		if ((Application.platform == RuntimePlatform.OSXPlayer)) {
+		if (Application.platform == RuntimePlatform.OSXPlayer) {
 			if (GUIAbout.macappstore) {
-				songspath = (Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Music/quabeTix/CrazyToad");
+				songspath = Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Music/quabeTix/CrazyToad";
 				Directory.CreateDirectory(songspath);
 			}
 			else {
-				songspath = (Application.dataPath+"/.Songs");
+				songspath = Application.dataPath+"/.Songs";
 				Directory.CreateDirectory(songspath);
 			}
 		}
-		if ((Application.platform == RuntimePlatform.WindowsPlayer)) {
+		if (Application.platform == RuntimePlatform.WindowsPlayer) {
 			String dataPath = Application.dataPath;
 			dataPath = dataPath.Replace("/", @"\");
-			songspath = (dataPath+@"\Songs");
+			songspath = dataPath+@"\Songs";
 			separator = @"\";
 			Directory.CreateDirectory(songspath);
 			File.SetAttributes(songspath, File.GetAttributes(songspath)|FileAttributes.Hidden);
 		}
 		if (songspath == null && (Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
-			songspath = (Application.dataPath+"/Songs");
+			songspath = Application.dataPath+"/Songs";
 			Directory.CreateDirectory(songspath);
 		}
 		// Music only starts when the background volume is above zero; a later volume change does
 		// not start it here.
-		if (!((GUISettingss.volumeBG <= 0))) StartCoroutine_Auto(PlaySongs());
+		if (!(GUISettingss.volumeBG <= 0)) StartCoroutine_Auto(PlaySongs());
 	}
 	public virtual IEnumerator PlaySongs() {
 		StartCoroutine_Auto(GetNewSong());
@@ -93,14 +93,14 @@ public class SongPlayer : MonoBehaviour {
 		yield return www_tlist;
 		if (String.IsNullOrEmpty(www_tlist.error)) {
 			songlist = www_tlist.text;
-			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+			if (Application.platform != RuntimePlatform.OSXDashboardPlayer) {
 				// Every successful list fetch overwrites songs.txt, which is the copy used when
 				// the server cannot be reached.
 				File.WriteAllBytes(songspath + separator + "songs.txt", www_tlist.bytes);
 			}
 		}
 		else {
-			if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+			if (Application.platform != RuntimePlatform.OSXDashboardPlayer) {
 				www_tlist = new WWW("file://" + songspath + separator + "songs.txt");
 				yield return www_tlist;
 				if (String.IsNullOrEmpty(www_tlist.error)) {
@@ -174,7 +174,7 @@ public class SongPlayer : MonoBehaviour {
 		}
 	}
 	public virtual IEnumerator SaveSong() {
-		if ((Application.platform != RuntimePlatform.OSXDashboardPlayer)) {
+		if (Application.platform != RuntimePlatform.OSXDashboardPlayer) {
 			// Polls every half second until the download is complete before reading its bytes.
 			while (!www.isDone) {
 				yield return new WaitForSeconds(0.5f);
