@@ -123,15 +123,12 @@ public class SongPlayer : MonoBehaviour {
 			string tempsongline;
 			string[] fields;
 			do {
-				// Picks lines at random until one is unplayed; when offline, the line must also
-				// have a cached file.
+				// Picks lines at random until one is unplayed; offline, the lines were already
+				// narrowed to the cached ones.
 				tempsongline = lines[UnityEngine.Random.Range(0, lines.Length)];
 				fields = tempsongline.Split(new char[]{','});
 				songfilename = fields[0].Replace(" ", string.Empty)+".ogg";
-			} while (played(tempsongline)
-						|| (offline
-							&& (Application.platform != RuntimePlatform.OSXDashboardPlayer)
-							&& !IsCachedSong(tempsongline)));
+			} while (played(tempsongline));
 			playedSongs.Add(tempsongline);
 			tempsong = "Playing \n"+fields[0];
 			tempartist = "By \n"+fields[1];
